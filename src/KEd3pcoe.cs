@@ -652,14 +652,17 @@ namespace KEd3pcoeBD
         }
 
         /// <summary>
-        /// Replaces the channel without closing the previous one. Callers should call Dispose first
-        /// if a channel already exists.
+        /// Replaces the channel and then aborts the previous one, which may already be broken, so
+        /// Close could fail on it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            IKEd3pcoeWCF previous = com;
             com = new ServiceWrapper<IKEd3pcoeWCF>(valueA, valueB).Channel;
+            if (previous != null)
+                ((IClientChannel)previous).Abort();
         }
         
         void OnChannelFaulted(object sender, EventArgs e)
