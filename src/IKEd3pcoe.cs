@@ -18,7 +18,7 @@ namespace KEd3pcoeBD
         /// Must be called before every other member. The two arguments are kept and reused on
         /// reconnect.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
 

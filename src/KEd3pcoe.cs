@@ -42,8 +42,8 @@ namespace KEd3pcoeBD
         /// Arguments of the last Set_Appserver call, kept so InicializaServer can rebuild the
         /// channel.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         /// <summary>
         /// Rebuilds the channel and replays the last login. The order matters: a fresh session
@@ -53,7 +53,7 @@ namespace KEd3pcoeBD
         /// </summary>
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // Overwrites the login output and error fields with the replayed results.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
@@ -655,12 +655,12 @@ namespace KEd3pcoeBD
         /// Replaces the channel and then aborts the previous one, which may already be broken, so
         /// Close could fail on it.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             IKEd3pcoeWCF previous = com;
-            com = new ServiceWrapper<IKEd3pcoeWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKEd3pcoeWCF>(host, port).Channel;
             if (previous != null)
                 ((IClientChannel)previous).Abort();
         }

@@ -4,15 +4,15 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Opens a session channel of contract T to the application server at
-    /// net.tcp://{valueA}:{valueB}/{name of T}: valueA is the host name or address, valueB the TCP port.
+    /// net.tcp://{host}:{port}/{name of T}.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             Channel = factory.CreateChannel();
         }
     }
