@@ -327,7 +327,7 @@ namespace KEd3pcoeBD
                 g_data_in = p_data_in;
 				object[] data_in = (object[]) p_data_in;
                 int nResultado = com.ProgramLogin(data_in, out objRes, out p_txtError);
-                p_data_out = (object)objRes;
+                p_data_out = objRes;
 
                 return nResultado;
             }
@@ -374,7 +374,7 @@ namespace KEd3pcoeBD
             try
             {
                 int nResultado = com.Generic(objParams, out objRes);
-                pDataOUT = (object)objRes;
+                pDataOUT = objRes;
                 return nResultado;
             }
             catch (FaultException excurl)
@@ -478,8 +478,7 @@ namespace KEd3pcoeBD
             try
             {
                 object[] objArrParams = (object[])pDataIN;
-                int nResultado = com.GenerarRMT(objArrParams);
-                return nResultado;
+                return com.GenerarRMT(objArrParams);
             }
             catch (FaultException excurl)
             {
@@ -591,7 +590,7 @@ namespace KEd3pcoeBD
             {
                 InicializaServer();
                 object[] objRes;
-                object[] objArrParams = (object[])pDataIn; ;
+                object[] objArrParams = (object[])pDataIn;
                 int nResultado = com.Progreso(objArrParams, out objRes, out pStError);
                 pDataOut = objRes;
  
@@ -601,7 +600,7 @@ namespace KEd3pcoeBD
             {
                 InicializaServer();
                 object[] objRes;
-                object[] objArrParams = (object[])pDataIn; ;
+                object[] objArrParams = (object[])pDataIn;
                 int nResultado = com.Progreso(objArrParams, out objRes, out pStError);
                 pDataOut = objRes;
  
