@@ -141,9 +141,9 @@ namespace KEd3pcoeBD
                 Params = "";
                 return objresponse;
             }
-            catch(FaultException excurl)
+            catch(FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException)
             {
@@ -184,9 +184,9 @@ namespace KEd3pcoeBD
             {
                 return com.AS_DataRequest(ProviderName, objData);
             }
-            catch(FaultException excurl)
+            catch(FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException)
             {
@@ -211,9 +211,9 @@ namespace KEd3pcoeBD
             {
                 return com.AS_GetProviderNames();
             }
-            catch(FaultException excurl)
+            catch(FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException)
             {
@@ -240,9 +240,9 @@ namespace KEd3pcoeBD
             {
                 return com.AS_GetParams(ProviderName, ref OwnerData);
             }
-            catch(FaultException excurl)
+            catch(FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException)
             {
@@ -265,9 +265,9 @@ namespace KEd3pcoeBD
             {
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
-            catch(FaultException excurl)
+            catch(FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException)
             {
@@ -294,9 +294,9 @@ namespace KEd3pcoeBD
             {
                 com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
-            catch(FaultException excurl)
+            catch(FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
@@ -331,9 +331,9 @@ namespace KEd3pcoeBD
 
                 return nResultado;
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
@@ -377,9 +377,9 @@ namespace KEd3pcoeBD
                 pDataOUT = objRes;
                 return nResultado;
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch(CommunicationException excCom)
             {
@@ -401,9 +401,9 @@ namespace KEd3pcoeBD
             {
                  return com.BuscarFechaServidor();
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
@@ -428,9 +428,9 @@ namespace KEd3pcoeBD
             {
                 com.ActualizarSalidas(pStCodProg);
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
@@ -455,9 +455,9 @@ namespace KEd3pcoeBD
                 com.BuscarPathProgramaArreglo(objArrPrograma, pStParams, pStTipUsua, pStCodUsua, out objRes);
                 pDataOUT = objRes;
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
@@ -480,9 +480,9 @@ namespace KEd3pcoeBD
                 object[] objArrParams = (object[])pDataIN;
                 return com.GenerarRMT(objArrParams);
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
@@ -505,9 +505,9 @@ namespace KEd3pcoeBD
                 object[] objParams = (object[])pDataIN;
                 com.AsignaEmpresa(objParams);
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
@@ -537,9 +537,9 @@ namespace KEd3pcoeBD
                 pDataOUT = objArrParams;
                 return nResultado;
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException)
             {
@@ -582,9 +582,9 @@ namespace KEd3pcoeBD
                 pDataOut = objRes;
                 return nResultado;
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException)
             {
@@ -627,9 +627,9 @@ namespace KEd3pcoeBD
                 pDataOut = objRes;
                 return nResultado;
             }
-            catch (FaultException excurl)
+            catch (FaultException excFault)
             {
-                throw new COMException(excurl.Message);
+                throw new COMException(excFault.Message);
             }
             catch (CommunicationException excCom)
             {
